@@ -8,9 +8,9 @@ namespace Jalvotia.Helper
     /// <summary>
     /// Static helpers that attach WPF bindings in code.
     /// </summary>
-    public class BindingHelper
+    public static class BindingHelper
     {
-        public static void Bind(FrameworkElement fe, DependencyProperty property, string path, object dataSource, BindingMode mode = BindingMode.TwoWay)
+        public static void Bind(this FrameworkElement fe, DependencyProperty property, string path, object dataSource, BindingMode mode = BindingMode.TwoWay)
         {
             // A blank path or null source leaves the property unbound rather than binding to
             // nothing.

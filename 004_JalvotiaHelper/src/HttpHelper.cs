@@ -27,6 +27,16 @@ namespace Jalvotia.Helper
            return stream;
        }
 
+       /// <summary>
+       /// Fetches the page as text, decoded by the header's or the page's meta charset.
+       /// </summary>
+       public static string GetHtml(string url)
+       {
+           var request = WebRequest.Create(new Uri(url)) as HttpWebRequest;
+           using (var response = request.GetResponse() as HttpWebResponse)
+               return ProcessContent(response);
+       }
+
        #region helper
 
        /// <summary>

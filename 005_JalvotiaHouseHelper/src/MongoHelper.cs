@@ -15,9 +15,7 @@ namespace Jalvotia.House.Helper
         {
             // Registering a class map twice for the same type throws, so this must run only once
             // per type and before that type is first serialised.
-            BsonClassMap.RegisterClassMap<T>(cm =>
-            {
-            });
+            DbHelper.MappingMongo<T>();
         }
 
         public static MongoCollection<T> GetCollection<T>() where T : class, IMongoEntity
@@ -70,9 +68,8 @@ namespace Jalvotia.House.Helper
                 MongoCollection<T> c = GetCollection<T>();
                 foreach (IMongoEntity item in listEntity)
                 {
-                    // Removal matches the field named ID, so entities must be stored under that
-                    // element name for this to delete anything.
-                    c.Remove(Query.EQ("ID", item.ID));
+                    // The id is stored as the element _id.
+                    c.Remove(Query.EQ("_id", item.ID));
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace Jalvotia.House.Win.Assets
     {
       // Connection must be made before any window touches the database; StartupUri opens the main
       // window after Startup handlers run.
-      var dbInfo = new Jalvotia.DAL.DbInfo { Source = "localhost", Port = 27017, DbName = "fancan", DbType = Jalvotia.DAL.DbType.MongoDb };
+      var dbInfo = new Jalvotia.DAL.DbInfo { Source = "localhost", Port = 27017, DbName = "fancan", DbType = Jalvotia.DAL.DbType.MongoDB };
       Jalvotia.DAL.DbHelper.Connect(dbInfo);
       // Class mappings are registered once at startup, before any document is read or saved.
       Jalvotia.House.Helper.MongoHelper.Mapping<Jalvotia.House.Models.Info.HouseInfo>();

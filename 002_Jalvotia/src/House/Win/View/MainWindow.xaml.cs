@@ -91,15 +91,16 @@ namespace Jalvotia.House.Win.View
 
         }
 
-        internal void showTagItem(HouseTag ht)
+        internal RadTreeViewItem showTagItem(HouseTag ht)
         {
             if (ht == null)
-                return;
+                return null;
             var item = new RadTreeViewItem() { Header = ht.Name, Tag = ht };
             if (ht.HasDeleted)
                 this.treeDeleted.Items.Add(item);
             else
                 this.treeTags.Items.Add(item);
+            return item;
         }
 
         private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
+using System.Windows.Controls;
 
 using Jalvotia.Models;
 using Jalvotia.House.Win.Properties;
@@ -73,7 +74,7 @@ namespace Jalvotia.House.Win.ViewModel
       {
         // The tree node goes before the database update in both branches, so showTagItem adds the
         // node back for a tag that is only marked.
-        Win.RemoveItem(Win.tree.SelectedItem, Win.tree.Items);
+        Win.RemoveItem(Win.tree.SelectedItem, ItemsControl.ItemsControlFromItemContainer((DependencyObject)Win.tree.SelectedItem).Items);
         if (ht.HasDeleted)
         {
           MongoHelper.Remove<HouseTag>(ht);
@@ -82,7 +83,7 @@ namespace Jalvotia.House.Win.ViewModel
         {
           ht.HasDeleted = true;
           MongoHelper.Save<HouseTag>(ht);
-          Win.showTagItem(ht);
+          Win.tree.SelectedItem = Win.showTagItem(ht);
         }
       }
     }
@@ -97,8 +98,8 @@ namespace Jalvotia.House.Win.ViewModel
       if (ht != null && ht.HasDeleted)
       {
         ht.HasDeleted = false;
-        Win.RemoveItem(Win.tree.SelectedItem, Win.tree.Items);
-        Win.showTagItem(ht);
+        Win.RemoveItem(Win.tree.SelectedItem, ItemsControl.ItemsControlFromItemContainer((DependencyObject)Win.tree.SelectedItem).Items);
+        Win.tree.SelectedItem = Win.showTagItem(ht);
 
       }
     }
