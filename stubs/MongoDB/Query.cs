@@ -95,10 +95,11 @@ namespace MongoDB.Driver.Builders
         /// </summary>
         public static IMongoQuery Matches(string name, BsonRegularExpression regex)
         {
+            var re = regex.ToRegex();
             return new QueryMatcher(d =>
             {
                 var v = QueryMatcher.GetValue(d, name);
-                return v != null && v.IsString && regex.ToRegex().IsMatch(v.AsString);
+                return v != null && v.IsString && re.IsMatch(v.AsString);
             });
         }
     }
