@@ -1,5 +1,6 @@
 using Jalvotia.DAL;
 using Jalvotia.Helper;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Jalvotia.Tests
@@ -33,7 +34,7 @@ namespace Jalvotia.Tests
         }
 
         [Fact]
-        public void RunCommandFailsOnStandardErrorOrAMissingProgram()
+        public async Task RunCommandFailsOnStandardErrorOrAMissingProgram()
         {
             string msg;
             Assert.True(ServiceHelper.RunCommand("sh", "-c \"echo ok\"", out msg));
@@ -42,6 +43,10 @@ namespace Jalvotia.Tests
             Assert.Equal("oops", msg.Trim());
             Assert.False(ServiceHelper.RunCommand("no-such-program-here", "", out msg));
             Assert.NotEqual("", msg);
+            // Output that outgrows the pipe's buffer must not stop the command from ending.
+            var big = Task.Run(() => ServiceHelper.RunCommand("sh", "-c \"seq 100000\"", out _));
+            Assert.Same(big, await Task.WhenAny(big, Task.Delay(10000)));
+            Assert.True(await big);
         }
     }
 }

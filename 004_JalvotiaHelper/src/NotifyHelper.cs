@@ -17,10 +17,11 @@ namespace Jalvotia.Helper
             System.Windows.Forms.NotifyIcon icon = new System.Windows.Forms.NotifyIcon();
             icon.BalloonTipText = win.Title;
             icon.Text = win.Title;
+            icon.Icon = System.Drawing.SystemIcons.Application;
             icon.Visible = true;
-            // Show does not restore the minimized state, so the window can reappear still
-            // minimized.
-            icon.MouseDoubleClick += (s, e) => { win.Show(); };
+            // Show alone leaves the window minimized, so the state is restored too.
+            icon.MouseDoubleClick += (s, e) => { win.Show(); win.WindowState = WindowState.Normal; };
+            win.Closed += (s, e) => icon.Dispose();
 
             // The timeout is in milliseconds; Windows may enforce its own minimum display time.
             icon.ShowBalloonTip(1000);

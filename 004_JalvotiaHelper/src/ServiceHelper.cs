@@ -188,8 +188,8 @@ namespace Jalvotia.Helper
                 ProcessStartInfo processStartInfo = new ProcessStartInfo(fileName, command);
                 processStartInfo.UseShellExecute = false;
                 processStartInfo.RedirectStandardError = true;
-                // Standard output is redirected but never read, so a command that writes a lot of
-                // output can block.
+                // Standard output is redirected and read alongside standard error, so a command
+                // that writes a lot of output does not block.
                 processStartInfo.RedirectStandardError = true;
                 processStartInfo.RedirectStandardOutput = true;
                 // Output is decoded as GBK so text from a Chinese-language console shows
@@ -197,17 +197,19 @@ namespace Jalvotia.Helper
                 processStartInfo.StandardOutputEncoding = Encoding.GetEncoding("gbk");
                 processStartInfo.CreateNoWindow = true;
 
-                Process process = Process.Start(processStartInfo);
-
-                // Blocks until the process closes its error stream, which normally means it has
-                // exited.
-                string error = process.StandardError.ReadToEnd();
-                if (string.IsNullOrEmpty(error))
-                    success = true;
-                else
+                using (Process process = Process.Start(processStartInfo))
                 {
-                    success = false;
-                    msg = error;
+                    process.BeginOutputReadLine();
+                    // Blocks until the process closes its error stream, which normally means it has
+                    // exited.
+                    string error = process.StandardError.ReadToEnd();
+                    if (string.IsNullOrEmpty(error))
+                        success = true;
+                    else
+                    {
+                        success = false;
+                        msg = error;
+                    }
                 }
             }
             catch (Exception ex)

@@ -268,7 +268,9 @@ namespace Jalvotia.House.Win.View
 
             MongoHelper.Save<HouseInfo>(ld);
 
-            ld.ForEach(x => rgv.Items.Remove(x));
+            // Only a view that filters on the favourite flag loses the flipped rows.
+            if (this.Status.CurHT.FavTag != FavTag.All)
+                ld.ForEach(x => rgv.Items.Remove(x));
         }
 
         private void btnPhone_Click(object sender, RoutedEventArgs e)

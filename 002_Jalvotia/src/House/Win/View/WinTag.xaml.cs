@@ -9,7 +9,7 @@ namespace Jalvotia.House.Win.View
 
     /// <summary>
     /// A null tag opens the dialog in create mode with a new HouseTag; otherwise the given instance
-    /// is edited in place through data binding.
+    /// is edited through a bound copy, which only OK copies back.
     /// </summary>
     public WinTag(HouseTag ht = null)
     {
@@ -24,11 +24,13 @@ namespace Jalvotia.House.Win.View
         this.Title = "修改标签";
       }
       HT = ht;
-      DataContext = HT;
+      DataContext = new HouseTag();
+      new MongoJson().Copy((HouseTag)DataContext, HT);
     }
 
     private void btnOK_Click(object sender, RoutedEventArgs e)
     {
+      new MongoJson().Copy(HT, (HouseTag)DataContext);
       DialogResult = true;
       Close();
     }

@@ -89,8 +89,7 @@ namespace Jalvotia.House.Win.ViewModel
     }
 
     /// <summary>
-    /// Restore clears the flag and redraws the node but does not save, so the database keeps the
-    /// deleted mark until a later save.
+    /// Restore clears the flag, saves the tag and redraws the node.
     /// </summary>
     private void btnRoll_Click(object sender, RoutedEventArgs e)
     {
@@ -98,6 +97,7 @@ namespace Jalvotia.House.Win.ViewModel
       if (ht != null && ht.HasDeleted)
       {
         ht.HasDeleted = false;
+        MongoHelper.Save<HouseTag>(ht);
         Win.RemoveItem(Win.tree.SelectedItem, ItemsControl.ItemsControlFromItemContainer((DependencyObject)Win.tree.SelectedItem).Items);
         Win.tree.SelectedItem = Win.showTagItem(ht);
 
