@@ -67,9 +67,9 @@ namespace Jalvotia.House.Helper
                 Query.GTE("Year", ht.YearMin), Query.LTE("Year", ht.YearMax));
             else return null;
 
-            // FavTag 0 means no filter on the favourite flag; 1 keeps favourites and any other
-            // nonzero value keeps non-favourites.
-            if (ht.FavTag != 0) q = Query.And(q, Query.EQ("IsFav", ht.FavTag == 1));
+            // FavTag.All means no filter on the favourite flag; FavTag.Fav keeps favourites and any
+            // other value keeps non-favourites.
+            if (ht.FavTag != FavTag.All) q = Query.And(q, Query.EQ("IsFav", ht.FavTag == FavTag.Fav));
             if (!string.IsNullOrEmpty(ht.Zone))
             {
                 // The two patterns together keep Zone values that start with the district text or
