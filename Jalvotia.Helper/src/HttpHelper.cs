@@ -20,9 +20,9 @@ namespace Jalvotia.Helper
        /// </summary>
        public static Stream GetPage(string url)
        {
-           var httpContext = WebRequest.Create(new Uri(url)) as HttpWebRequest;
-           httpContext.Method = "GET";
-           WebResponse webResponse = httpContext.GetResponse();
+           var request = WebRequest.Create(new Uri(url)) as HttpWebRequest;
+           request.Method = "GET";
+           WebResponse webResponse = request.GetResponse();
            Stream stream = webResponse.GetResponseStream();
            return stream;
        }

@@ -75,14 +75,14 @@ namespace Jalvotia.House.Helper
                 // The two patterns together keep Zone values that start with the district text or
                 // end with it, case-insensitively. The text is placed into the regex unescaped, so
                 // regex characters in Zone change the match.
-                MongoDB.Bson.BsonRegularExpression fullMatch = new MongoDB.Bson.BsonRegularExpression(string.Format("{0}.*", ht.Zone), "i");
+                MongoDB.Bson.BsonRegularExpression matchHead = new MongoDB.Bson.BsonRegularExpression(string.Format("{0}.*", ht.Zone), "i");
                 MongoDB.Bson.BsonRegularExpression matchTail = new MongoDB.Bson.BsonRegularExpression(string.Format(".*{0}", ht.Zone), "i");
 
-                IMongoQuery qFullMatch = Query.Matches("Zone", fullMatch);
+                IMongoQuery qMatchHead = Query.Matches("Zone", matchHead);
                 IMongoQuery qMatchTail = Query.Matches("Zone", matchTail);
 
                 //AND: (A OR B)
-                IMongoQuery q1 = Query.Or(qFullMatch, qMatchTail);
+                IMongoQuery q1 = Query.Or(qMatchHead, qMatchTail);
                 q = Query.And(q, q1);
             }
             // Results come back newest first by UpdateTime; the cursor is fully materialised here,
