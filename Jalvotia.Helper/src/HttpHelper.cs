@@ -23,8 +23,7 @@ namespace Jalvotia.Helper
            var request = WebRequest.Create(new Uri(url)) as HttpWebRequest;
            request.Method = "GET";
            WebResponse webResponse = request.GetResponse();
-           Stream stream = webResponse.GetResponseStream();
-           return stream;
+           return webResponse.GetResponseStream();
        }
 
        /// <summary>

@@ -190,7 +190,6 @@ namespace Jalvotia.Helper
                 processStartInfo.RedirectStandardError = true;
                 // Standard output is redirected and read alongside standard error, so a command
                 // that writes a lot of output does not block.
-                processStartInfo.RedirectStandardError = true;
                 processStartInfo.RedirectStandardOutput = true;
                 // Output is decoded as GBK so text from a Chinese-language console shows
                 // correctly.

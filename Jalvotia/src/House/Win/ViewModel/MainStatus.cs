@@ -127,7 +127,7 @@ namespace Jalvotia.House.Win.ViewModel
       set
       {
         curHT = value;
-        OnChanged(new string[] { PNameCanDelete, PNameCanRoll, PNameCanUpdate });
+        OnChanged(PNameCanDelete, PNameCanRoll, PNameCanUpdate);
         Win.showData(value);
       }
     }
